@@ -27,7 +27,7 @@ public class GlobalManagerScript : MonoBehaviour
     public int door;
 
     WaitForSeconds typewriterTime;
-    bool endCutscene = true;
+    bool endCutscene;
 
     GameObject textbox;
     TMP_Text textboxtext;
@@ -302,7 +302,7 @@ public class GlobalManagerScript : MonoBehaviour
                 StartCoroutine(player.controller.autoWalk(10f));
             }else if (cutsceneStep == 6){
                 FINISH();
-                endCutscene = true;
+                cutscene = false;
             }
         }
         // Incremented after dispatch, so cutsceneStep always names the next step to run.

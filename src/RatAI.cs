@@ -34,7 +34,7 @@ public class RatAI : MonoBehaviour
     {
         // Turns when the probe leaves the current ground's span, and mirrors the probe to the new
         // leading side.
-        if (check.L > controller.physics.ground.R || check.R < controller.physics.ground.L)
+        if (controller.physics.ground != null && (check.L > controller.physics.ground.R || check.R < controller.physics.ground.L))
         {
             this.dir *= -1;
             check.transform.localPosition = new Vector3(check.transform.localPosition.x * -1, -0.7f, 0);
