@@ -141,7 +141,9 @@ public class JobTests : Play
     [Fact]
     public void DoorsCarryHpToTheNextRoom()
     {
-        Enter(2, 1, hp: 2);
+        Enter(2, 1);
+        Until(() => Player.HP < 3, "A");
+        Until(() => Player.controller.isAwake);
         Until(() => Engine.scene == 3, "D");
         Assert.Equal(2, GM.hp);
         Assert.InRange(X(Player), -12f, -11.8f);

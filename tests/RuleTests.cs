@@ -30,7 +30,9 @@ public class RuleTests : Play
         Assert.Equal(12.1f, X(Player), 3);
         Enter(2, 1);
         Until(() => X(Player) <= 3, "A");
-        Assert.Equal(-3f, Highest("W", 40), 3);
+        Assert.Equal(-3f, Highest("W", 12), 3);
+        Assert.True(Player.controller.physics.vy <= 0);
+        Keys("-", 40);
         Assert.Equal(-3.25f, Y(Player), 3);
     }
 
@@ -39,7 +41,8 @@ public class RuleTests : Play
     {
         Enter(2, 1);
         float full = Highest("W", 60);
-        Assert.True(Highest("W", 10) < full && Highest("-", 50) < full - 0.5f);
+        Keys("-");
+        Assert.True(Math.Max(Highest("W", 10), Highest("-", 50)) < full - 0.5f);
         GlobalPhysics body = Player.controller.physics;
         Keys("W");
         Until(() => body.vy < 0 && Y(Player) < -2.9f);
@@ -68,6 +71,8 @@ public class RuleTests : Play
     {
         CameraScript camera() => Find<CameraScript>("MainCamera");
         Enter(2, 1);
+        Assert.Equal(0f, camera().transform.position.x);
+        Until(() => X(Player) < -2, "A");
         Assert.Equal(0f, camera().transform.position.x);
         Enter(3, 1);
         Assert.Equal(-5f, camera().transform.position.x);

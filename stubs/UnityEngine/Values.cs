@@ -82,21 +82,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
+    public class WaitForSecondsRealtime
     {
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
-    public class WaitForFixedUpdate : YieldInstruction { }
+    public class WaitForFixedUpdate { }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
+    public class WaitForEndOfFrame { }
 }
