@@ -177,7 +177,8 @@ public static class Game
         Buttons();
     }
 
-    static T Find<T>(string tag) => GameObject.FindGameObjectWithTag(tag) is GameObject o ? o.GetComponent<T>() : default;
+    /// <summary>The component T of the first object with this tag, or none.</summary>
+    public static T Find<T>(string tag) => GameObject.FindGameObjectWithTag(tag) is GameObject o ? o.GetComponent<T>() : default;
 
     /// <summary>The current scene's button, as its OnClick would call it.</summary>
     public static void Click(int scene)

@@ -21,7 +21,7 @@ public abstract class Play : IDisposable
     public void Dispose() => Assert.Equal("", errors.ToString());
 
     protected static GlobalManagerScript GM => GlobalManagerScript.GlobalManager;
-    protected static T Find<T>(string tag) => GameObject.FindGameObjectWithTag(tag) is GameObject o ? o.GetComponent<T>() : default;
+    protected static T Find<T>(string tag) => Game.Find<T>(tag);
     protected static PlayerScript Player => Find<PlayerScript>("PLAYER");
     protected static JuremoAI Boss => Find<JuremoAI>("JUREMO");
     protected static float X(Component c) => c.transform.position.x;

@@ -142,7 +142,7 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList())
                 {
-                    if (b.enabled && !o.destroyed && !toAwake.Contains(b) && !toStart.Contains(b)) Call(b, method);
+                    if (b.enabled && !toAwake.Contains(b) && !toStart.Contains(b)) Call(b, method);
                 }
             }
         }
