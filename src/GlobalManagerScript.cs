@@ -22,6 +22,7 @@ public class GlobalManagerScript : MonoBehaviour
     public PlayerScript player;
     public JuremoAI juremo;
     bool isTyping;
+    bool waitKey;
     int cutsceneID;
     int cutsceneStep;
     public int door;
@@ -138,6 +139,7 @@ public class GlobalManagerScript : MonoBehaviour
             yield return typewriterTime;
         }
         isTyping = false;
+        waitKey = true;
         textboxtext.maxVisibleCharacters = stringSize;
     }
 
@@ -335,9 +337,9 @@ public class GlobalManagerScript : MonoBehaviour
                 // Large enough to end the current line at once; the typewriter then clamps to the
                 // real count.
                 currentChar = 1000;
-            }else{
-                // E while no line is typing advances the cutscene, so any step can be skipped
-                // early.
+            }else if (waitKey){
+                // E after a typed line advances the cutscene; steps that move on alone don't take it.
+                waitKey = false;
                 cutsceneController();
             }
         }

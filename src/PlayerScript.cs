@@ -269,6 +269,7 @@ public class PlayerScript : MonoBehaviour
 
                 // Letting go of W while rising cuts the jump short.
                 controller.physics.vy = 0;
+                this.pressedJump = 0;
             }
             if (horizontal != 0){
                 dir = horizontal;

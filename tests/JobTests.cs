@@ -10,6 +10,7 @@ public class JobTests : Play
     public void MenuButtonsLoadTheirScenes()
     {
         GlobalManagerScript first = GM;
+        Keys("E");
         Game.Click(10);
         Keys("-", 10);
         Assert.InRange(GM.blackout.color.a, 0.3f, 0.5f);
@@ -32,6 +33,7 @@ public class JobTests : Play
         TMP_Text text = Find<TMP_Text>("TB2");
         Keys("D", 25);
         Assert.InRange(box.localPosition.y, -1000f, -400.1f);
+        Keys("E");
         Until(() => text.text != null, "D");
         Assert.Equal(-400f, box.localPosition.y);
         Assert.Equal(0f, X(Player));

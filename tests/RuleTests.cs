@@ -43,8 +43,10 @@ public class RuleTests : Play
         float full = Highest("W", 60);
         Keys("-");
         Assert.True(Math.Max(Highest("W", 10), Highest("-", 50)) < full - 0.5f);
-        GlobalPhysics body = Player.controller.physics;
         Keys("W");
+        Assert.True(Highest("-", 50) < -3f);
+        GlobalPhysics body = Player.controller.physics;
+        Keys("W", 10);
         Until(() => body.vy < 0 && Y(Player) < -2.9f);
         Keys("W");
         Until(() => body.vy > 0, "-", 6);
@@ -56,7 +58,7 @@ public class RuleTests : Play
         Enter(3, 1);
         GM.toggle(0);
         Until(() => !Player.controller.physics.isOnGround, "D");
-        Keys("DW", 2);
+        Keys("DW", 12);
         Assert.True(Player.controller.physics.vy > 0);
         Enter(3, 1);
         GM.toggle(0);
